@@ -41,6 +41,21 @@ public class HoodsTests
         itemdatabase d = itemdatabase.d;
         Assert.Equal(new[] { "lada2101script", "DaciaScript", "lada2105script", "GolfScript", "SimpleResize", "SimpleResize" },
             new[] { d.gcar02hood, d.gcar04hood, d.gcar05hood, d.gcar06hood, d.gcar07engine, d.gcar07coolant }.Select(Host.Scripts));
+
+        // A bundle without the Dacia prefab falls back to its last GameObject.
+        string bundle = Path.Combine(AppContext.BaseDirectory, "Assets", mod.ID, "sabiassets");
+        string[] lines = File.ReadAllLines(bundle);
+        File.WriteAllLines(bundle, lines.Where(line => !line.StartsWith("DaciaHoodPrefab")));
+        try
+        {
+            hoods.hoods.DaciaHoodPrefab = null;
+            mod.dbLoad();
+            Assert.Equal("Lada2105Prefab.prefab", hoods.hoods.DaciaHoodPrefab.name);
+        }
+        finally
+        {
+            File.WriteAllLines(bundle, lines);
+        }
     }
 
     [Fact]

@@ -374,7 +374,7 @@ namespace hoods
             {
                 AssetBundle Assets = LoadAssets.LoadBundle(this, "sabiassets");
                 DaciaHoodPrefab = Assets.LoadAsset<GameObject>("DaciaHoodPrefab.prefab");
-                DaciaHoodMesh = DaciaHoodPrefab.GetComponent<MeshFilter>();
+                DaciaHoodMesh = DaciaHoodPrefab != null ? DaciaHoodPrefab.GetComponent<MeshFilter>() : null;
                 GolfHoodPrefab = Assets.LoadAsset<GameObject>("GolfHoodPrefab.prefab");
                 GolfHoodMesh = GolfHoodPrefab.GetComponent<MeshFilter>();
                 lada2101prefab = Assets.LoadAsset<GameObject>("Lada2101Prefab.prefab");
