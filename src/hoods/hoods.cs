@@ -82,9 +82,6 @@ namespace hoods
                     // Next(0, 3) returns 0, 1 or 2, and only 1 swaps the mesh, so roughly one item
                     // in three changes look.
                     randomCh = rnd.Next(0, 3);
-                    var saveID = base.gameObject.GetComponent<tosaveitemscript>().idInSave;
-                    System.Random rnd2 = new System.Random(saveID);
-                    List<Material> mats = new List<Material>();
 
                     // Includes this object's own filter as well as active children. Only filters
                     // whose mesh name contains "ood" are kept as swap targets.
@@ -95,21 +92,18 @@ namespace hoods
                     // yet.
                     filterDaciaMeshtest = hoods.DaciaHoodPrefab.GetComponentsInChildren<MeshFilter>();
                     filterDaciaMeshtest = Array.FindAll(filterDaciaMeshtest, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
-                    MeshFilter[] array2 = filterDaciaMeshtest;
-
-                    MeshFilter[] array3 = filterDaciaMesh;
 
                     // When this branch runs and there is at least one target, the prefab needs at
                     // least one filter whose mesh name contains "default", or index 0 throws. With
                     // no targets, the loop body never runs.
                     if (randomCh == 1)
                     {
-                        for (int i3 = 0; i3 < array3.Length; i3++)
+                        for (int i = 0; i < filterDaciaMesh.Length; i++)
                         {
-                            array3[i3].mesh = filterDaciaMeshtest[0].mesh;
+                            filterDaciaMesh[i].mesh = filterDaciaMeshtest[0].mesh;
                             // Both assignments change the same filter; the sharedMesh assignment
                             // comes last, so the filter ends up showing the prefab's shared mesh.
-                            array3[i3].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
+                            filterDaciaMesh[i].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
                         }
                     }
                 }
@@ -141,9 +135,6 @@ namespace hoods
                     // bonnet with the same save number make the same choice.
                     System.Random rnd = new System.Random(tosave.idInSave * (mainscript.M.seed != 0 ? mainscript.M.seed : tosave.idInSave));
                     randomCh = rnd.Next(0, 3);
-                    var saveID = base.gameObject.GetComponent<tosaveitemscript>().idInSave;
-                    System.Random rnd2 = new System.Random(saveID);
-                    List<Material> mats = new List<Material>();
 
                     filterDaciaMesh = base.gameObject.GetComponentsInChildren<MeshFilter>();
                     filterDaciaMesh = Array.FindAll(filterDaciaMesh, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
@@ -152,16 +143,13 @@ namespace hoods
                     // index 0 below to hold.
                     filterDaciaMeshtest = hoods.GolfHoodPrefab.GetComponentsInChildren<MeshFilter>();
                     filterDaciaMeshtest = Array.FindAll(filterDaciaMeshtest, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
-                    MeshFilter[] array2 = filterDaciaMeshtest;
-
-                    MeshFilter[] array3 = filterDaciaMesh;
 
                     if (randomCh == 1)
                     {
-                        for (int i3 = 0; i3 < array3.Length; i3++)
+                        for (int i = 0; i < filterDaciaMesh.Length; i++)
                         {
-                            array3[i3].mesh = filterDaciaMeshtest[0].mesh;
-                            array3[i3].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
+                            filterDaciaMesh[i].mesh = filterDaciaMeshtest[0].mesh;
+                            filterDaciaMesh[i].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
                         }
                     }
                 }
@@ -204,9 +192,6 @@ namespace hoods
                 {
                     System.Random rnd = new System.Random(tosave.idInSave * (mainscript.M.seed != 0 ? mainscript.M.seed : tosave.idInSave));
                     randomCh = rnd.Next(0, 3);
-                    var saveID = base.gameObject.GetComponent<tosaveitemscript>().idInSave;
-                    System.Random rnd2 = new System.Random(saveID);
-                    List<Material> mats = new List<Material>();
 
                     filterDaciaMesh = base.gameObject.GetComponentsInChildren<MeshFilter>();
                     filterDaciaMesh = Array.FindAll(filterDaciaMesh, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
@@ -215,16 +200,13 @@ namespace hoods
                     // the bundle next to the other prefabs.
                     filterDaciaMeshtest = hoods.lada2101prefab.GetComponentsInChildren<MeshFilter>();
                     filterDaciaMeshtest = Array.FindAll(filterDaciaMeshtest, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
-                    MeshFilter[] array2 = filterDaciaMeshtest;
-
-                    MeshFilter[] array3 = filterDaciaMesh;
 
                     if (randomCh == 1)
                     {
-                        for (int i3 = 0; i3 < array3.Length; i3++)
+                        for (int i = 0; i < filterDaciaMesh.Length; i++)
                         {
-                            array3[i3].mesh = filterDaciaMeshtest[0].mesh;
-                            array3[i3].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
+                            filterDaciaMesh[i].mesh = filterDaciaMeshtest[0].mesh;
+                            filterDaciaMesh[i].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
                         }
                     }
                 }
@@ -254,26 +236,22 @@ namespace hoods
                     // The seed is the save number plus the world seed plus two fixed offsets. For
                     // example, saveID 30 with seed 1000 gives 30 - 19 + 1000 - 2107 = -1096.
                     // System.Random uses the absolute value of a negative seed.
-                    System.Random rnd2 = new System.Random(saveID - 19 + mainscript.M.seed - 2107);
-                    List<Material> mats = new List<Material>();
+                    System.Random rnd = new System.Random(saveID - 19 + mainscript.M.seed - 2107);
 
                     filterDaciaMesh = base.gameObject.GetComponentsInChildren<MeshFilter>();
                     filterDaciaMesh = Array.FindAll(filterDaciaMesh, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
 
                     filterDaciaMeshtest = hoods.lada2105prefab.GetComponentsInChildren<MeshFilter>();
                     filterDaciaMeshtest = Array.FindAll(filterDaciaMeshtest, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
-                    MeshFilter[] array2 = filterDaciaMeshtest;
-
-                    MeshFilter[] array3 = filterDaciaMesh;
 
                     // Next(-1, 3) returns -1, 0, 1 or 2. Only 1 swaps the mesh, so about one item
                     // in four changes.
-                    if (rnd2.Next(-1, 3) == 1)
+                    if (rnd.Next(-1, 3) == 1)
                     {
-                        for (int i3 = 0; i3 < array3.Length; i3++)
+                        for (int i = 0; i < filterDaciaMesh.Length; i++)
                         {
-                            array3[i3].mesh = filterDaciaMeshtest[0].mesh;
-                            array3[i3].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
+                            filterDaciaMesh[i].mesh = filterDaciaMeshtest[0].mesh;
+                            filterDaciaMesh[i].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
                         }
                     }
                 }
