@@ -63,8 +63,8 @@ namespace hoods
         {
             public float size;
             public Transform[] turbines;
-            public MeshFilter[] filterDaciaMesh;
-            public MeshFilter[] filterDaciaMeshtest;
+            public MeshFilter[] hoodFilters;
+            public MeshFilter[] prefabFilters;
             public partconditionscript condition;
             public int lastConditionState = 0;
             public int randomCh;
@@ -85,25 +85,25 @@ namespace hoods
 
                     // Includes this object's own filter as well as active children. Only filters
                     // whose mesh name contains "ood" are kept as swap targets.
-                    filterDaciaMesh = base.gameObject.GetComponentsInChildren<MeshFilter>();
-                    filterDaciaMesh = Array.FindAll(filterDaciaMesh, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
+                    hoodFilters = base.gameObject.GetComponentsInChildren<MeshFilter>();
+                    hoodFilters = Array.FindAll(hoodFilters, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
 
                     // Reads the shared static prefab, so this throws if dbLoad has not loaded it
                     // yet.
-                    filterDaciaMeshtest = hoods.DaciaHoodPrefab.GetComponentsInChildren<MeshFilter>();
-                    filterDaciaMeshtest = Array.FindAll(filterDaciaMeshtest, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
+                    prefabFilters = hoods.DaciaHoodPrefab.GetComponentsInChildren<MeshFilter>();
+                    prefabFilters = Array.FindAll(prefabFilters, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
 
                     // When this branch runs and there is at least one target, the prefab needs at
                     // least one filter whose mesh name contains "default", or index 0 throws. With
                     // no targets, the loop body never runs.
                     if (randomCh == 1)
                     {
-                        for (int i = 0; i < filterDaciaMesh.Length; i++)
+                        for (int i = 0; i < hoodFilters.Length; i++)
                         {
-                            filterDaciaMesh[i].mesh = filterDaciaMeshtest[0].mesh;
+                            hoodFilters[i].mesh = prefabFilters[0].mesh;
                             // Both assignments change the same filter; the sharedMesh assignment
                             // comes last, so the filter ends up showing the prefab's shared mesh.
-                            filterDaciaMesh[i].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
+                            hoodFilters[i].sharedMesh = prefabFilters[0].sharedMesh;
                         }
                     }
                 }
@@ -120,8 +120,8 @@ namespace hoods
         {
             public float size;
             public Transform[] turbines;
-            public MeshFilter[] filterDaciaMesh;
-            public MeshFilter[] filterDaciaMeshtest;
+            public MeshFilter[] hoodFilters;
+            public MeshFilter[] prefabFilters;
             public partconditionscript condition;
             public int lastConditionState = 0;
             public int randomCh;
@@ -136,20 +136,20 @@ namespace hoods
                     System.Random rnd = new System.Random(tosave.idInSave * (mainscript.M.seed != 0 ? mainscript.M.seed : tosave.idInSave));
                     randomCh = rnd.Next(0, 3);
 
-                    filterDaciaMesh = base.gameObject.GetComponentsInChildren<MeshFilter>();
-                    filterDaciaMesh = Array.FindAll(filterDaciaMesh, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
+                    hoodFilters = base.gameObject.GetComponentsInChildren<MeshFilter>();
+                    hoodFilters = Array.FindAll(hoodFilters, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
 
                     // The Golf prefab must contain a filter whose mesh name contains "default" for
                     // index 0 below to hold.
-                    filterDaciaMeshtest = hoods.GolfHoodPrefab.GetComponentsInChildren<MeshFilter>();
-                    filterDaciaMeshtest = Array.FindAll(filterDaciaMeshtest, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
+                    prefabFilters = hoods.GolfHoodPrefab.GetComponentsInChildren<MeshFilter>();
+                    prefabFilters = Array.FindAll(prefabFilters, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
 
                     if (randomCh == 1)
                     {
-                        for (int i = 0; i < filterDaciaMesh.Length; i++)
+                        for (int i = 0; i < hoodFilters.Length; i++)
                         {
-                            filterDaciaMesh[i].mesh = filterDaciaMeshtest[0].mesh;
-                            filterDaciaMesh[i].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
+                            hoodFilters[i].mesh = prefabFilters[0].mesh;
+                            hoodFilters[i].sharedMesh = prefabFilters[0].sharedMesh;
                         }
                     }
                 }
@@ -179,8 +179,8 @@ namespace hoods
         {
             public float size;
             public Transform[] turbines;
-            public MeshFilter[] filterDaciaMesh;
-            public MeshFilter[] filterDaciaMeshtest;
+            public MeshFilter[] hoodFilters;
+            public MeshFilter[] prefabFilters;
             public partconditionscript condition;
             public int lastConditionState = 0;
             public int randomCh;
@@ -193,20 +193,20 @@ namespace hoods
                     System.Random rnd = new System.Random(tosave.idInSave * (mainscript.M.seed != 0 ? mainscript.M.seed : tosave.idInSave));
                     randomCh = rnd.Next(0, 3);
 
-                    filterDaciaMesh = base.gameObject.GetComponentsInChildren<MeshFilter>();
-                    filterDaciaMesh = Array.FindAll(filterDaciaMesh, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
+                    hoodFilters = base.gameObject.GetComponentsInChildren<MeshFilter>();
+                    hoodFilters = Array.FindAll(hoodFilters, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
 
                     // The source filter list comes from lada2101prefab, which dbLoad loads from
                     // the bundle next to the other prefabs.
-                    filterDaciaMeshtest = hoods.lada2101prefab.GetComponentsInChildren<MeshFilter>();
-                    filterDaciaMeshtest = Array.FindAll(filterDaciaMeshtest, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
+                    prefabFilters = hoods.lada2101prefab.GetComponentsInChildren<MeshFilter>();
+                    prefabFilters = Array.FindAll(prefabFilters, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
 
                     if (randomCh == 1)
                     {
-                        for (int i = 0; i < filterDaciaMesh.Length; i++)
+                        for (int i = 0; i < hoodFilters.Length; i++)
                         {
-                            filterDaciaMesh[i].mesh = filterDaciaMeshtest[0].mesh;
-                            filterDaciaMesh[i].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
+                            hoodFilters[i].mesh = prefabFilters[0].mesh;
+                            hoodFilters[i].sharedMesh = prefabFilters[0].sharedMesh;
                         }
                     }
                 }
@@ -221,8 +221,8 @@ namespace hoods
         {
             public float size;
             public Transform[] turbines;
-            public MeshFilter[] filterDaciaMesh;
-            public MeshFilter[] filterDaciaMeshtest;
+            public MeshFilter[] hoodFilters;
+            public MeshFilter[] prefabFilters;
             public partconditionscript condition;
             public int lastConditionState = 0;
             public int randomCh;
@@ -238,20 +238,20 @@ namespace hoods
                     // System.Random uses the absolute value of a negative seed.
                     System.Random rnd = new System.Random(saveID - 19 + mainscript.M.seed - 2107);
 
-                    filterDaciaMesh = base.gameObject.GetComponentsInChildren<MeshFilter>();
-                    filterDaciaMesh = Array.FindAll(filterDaciaMesh, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
+                    hoodFilters = base.gameObject.GetComponentsInChildren<MeshFilter>();
+                    hoodFilters = Array.FindAll(hoodFilters, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("ood"));
 
-                    filterDaciaMeshtest = hoods.lada2105prefab.GetComponentsInChildren<MeshFilter>();
-                    filterDaciaMeshtest = Array.FindAll(filterDaciaMeshtest, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
+                    prefabFilters = hoods.lada2105prefab.GetComponentsInChildren<MeshFilter>();
+                    prefabFilters = Array.FindAll(prefabFilters, (MeshFilter partToCheck) => partToCheck.mesh.name.Contains("default"));
 
                     // Next(-1, 3) returns -1, 0, 1 or 2. Only 1 swaps the mesh, so about one item
                     // in four changes.
                     if (rnd.Next(-1, 3) == 1)
                     {
-                        for (int i = 0; i < filterDaciaMesh.Length; i++)
+                        for (int i = 0; i < hoodFilters.Length; i++)
                         {
-                            filterDaciaMesh[i].mesh = filterDaciaMeshtest[0].mesh;
-                            filterDaciaMesh[i].sharedMesh = filterDaciaMeshtest[0].sharedMesh;
+                            hoodFilters[i].mesh = prefabFilters[0].mesh;
+                            hoodFilters[i].sharedMesh = prefabFilters[0].sharedMesh;
                         }
                     }
                 }
