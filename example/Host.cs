@@ -60,10 +60,6 @@ public static class Host
         {
             mod.dbLoad();
         }
-        if (mod.LoadInMenu)
-        {
-            mod.OnMenuLoad();
-        }
         foreach (string[] arg in args.Skip(1).Select(arg => arg.Split(':')))
         {
             AddSavedItem(arg[0], int.Parse(arg[1]));

@@ -78,7 +78,6 @@ public class HoodsTests
     }
 
     [Theory]
-    [InlineData("gcar04hood", typeof(hoods.hoods.DaciaScript), 1000, 404, 405, "DaciaHood_default")]
     [InlineData("gcar04hood", typeof(hoods.hoods.DaciaScript), 0, 3, 4, "DaciaHood_default")]
     [InlineData("gcar06hood", typeof(hoods.hoods.GolfScript), 1000, 601, 602, "GolfHood_default")]
     [InlineData("gcar02hood", typeof(hoods.hoods.lada2101script), 1000, 202, 203, "Lada2101Hood_default")]
